@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>
+/// Serialized by index, so reordering changes stored values.
+/// </summary>
+[Serializable]
+public enum JumpingCharacterType
+{
+	None,
+	Megan,
+	Krypton,
+	ScaryHarry,
+	DrMocha,
+	AgentSmith
+}

@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// Serialized by index, so reordering changes stored values.
+/// </summary>
+[Serializable]
+public enum PoseState
+{
+	None,
+	Start,
+	Loop,
+	End
+}

@@ -1,0 +1,11 @@
+using System;
+
+/// <summary>
+/// Serialized by index, so reordering changes stored values.
+/// </summary>
+[Serializable]
+public enum PositionEffectType
+{
+	Scroll,
+	PingPong
+}

@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// Serialized by index, so reordering changes stored values.
+/// </summary>
+[Serializable]
+public enum ScaleEffectStart
+{
+	StartAtMiddle,
+	StartAtMin,
+	StartAtMax
+}
