@@ -1,0 +1,7 @@
+public enum AdNetwork
+{
+    None,
+    Admob,
+    Tapjoy,
+    Kiip
+}

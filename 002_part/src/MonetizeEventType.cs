@@ -1,0 +1,8 @@
+public enum MonetizeEventType
+{
+    StartingUp,
+    LoadingMenu,
+    GameOver,
+    CharReselect,
+    ExitStore
+}

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test plays the engine's part on a scene of its own, with prefs of its own, and reads what it printed.
+public abstract class Scene : IDisposable
+{
+    protected const float Frame60 = 1f / 60f;
+    protected readonly StringWriter output = new StringWriter();
+
+    protected Scene()
+    {
+        PlayerPrefs.path = Path.GetTempFileName();
+        File.Delete(PlayerPrefs.path);
+        Console.SetOut(output);
+    }
+
+    public virtual void Dispose()
+    {
+        Engine.Quit();
+        GlobalState.GetInstance().frozen = false;
+    }
+
+    // The bike as the game builds it: playerScript, BikeSettings and turnAndLean with its sounds.
+    protected static turnAndLean Bike(bool withSettings = true)
+    {
+        var bike = new GameObject("PlayerObject");
+        bike.AddComponent<playerScript>();
+        if (withSettings)
+        {
+            var settings = bike.AddComponent<BikeSettings>();
+            settings.leanStrength = 80f;
+            settings.turnStrength = 60f;
+        }
+        var tl = bike.AddComponent<turnAndLean>();
+        tl.loopingSoundObject = bike.AddComponent<AudioSource>();
+        tl.loopingSoundObject2 = bike.AddComponent<AudioSource>();
+        tl.screechSoundObject = new GameObject("Screech").AddComponent<AudioSource>();
+        tl.screechSound = new AudioClip { name = "screech" };
+        tl.witchScreechSound = new AudioClip { name = "witch" };
+        return tl;
+    }
+
+    protected static turnAndLean Car()
+    {
+        var car = new GameObject("Car");
+        car.AddComponent<carBehavior>();
+        return car.AddComponent<turnAndLean>();
+    }
+
+    // Frames of 1/60 s, each object moving dx sideways before each frame.
+    protected static void Frames(int count, float dx, params turnAndLean[] movers)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            foreach (var m in movers)
+                m.transform.position.x += dx;
+            Engine.Frame(Frame60);
+        }
+    }
+}
