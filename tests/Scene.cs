@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Reflection;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +18,17 @@ public abstract class Scene : IDisposable
     {
         PlayerPrefs.path = Path.GetTempFileName();
         File.Delete(PlayerPrefs.path);
+
+        // Each test is a fresh launch of the app: the static state a launch starts with.
+        PlayerSession.config = new PlayerSession.ServerConfig();
+        PlayerSession.trial = new PlayerSession.TrialConfig();
+        PlayerSession.isPlayingGame = false;
+        typeof(PlayerSession).GetProperty("showingInterstitial").SetValue(null, false);
+        typeof(PlayerSession).GetField("pendingAlert", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Admob).GetField("shuttingDown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        AppStore.adsBoughtOff = false;
+        AdRequest.noFill = false;
+        DeviceUtils.AnswerAlertDialog(false);
         Console.SetOut(output);
     }
 
@@ -42,6 +56,19 @@ public abstract class Scene : IDisposable
         tl.screechSound = new AudioClip { name = "screech" };
         tl.witchScreechSound = new AudioClip { name = "witch" };
         return tl;
+    }
+
+    // The game's session object; Awake loads the saved config and starts the ads.
+    protected static PlayerSession Session()
+    {
+        return new GameObject("Session").AddComponent<PlayerSession>();
+    }
+
+    // The game's server stand-in on a free loopback port, reached as the HTTP proxy.
+    protected static void StartServer(string dataFolder = null)
+    {
+        int port = GameServer.Start(0, dataFolder ?? AppDomain.CurrentDomain.BaseDirectory);
+        WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
     }
 
     protected static turnAndLean Car()

@@ -44,6 +44,7 @@ public static class GameServer
     {
         var reader = new StreamReader(stream, Encoding.ASCII);
         string requestLine = reader.ReadLine() ?? string.Empty;
+        Console.WriteLine("Server: " + requestLine);
         while (!string.IsNullOrEmpty(reader.ReadLine())) { }
 
         string[] parts = requestLine.Split(' ');
