@@ -23,6 +23,7 @@ public abstract class Scene : IDisposable
         PlayerSession.config = new PlayerSession.ServerConfig();
         PlayerSession.trial = new PlayerSession.TrialConfig();
         PlayerSession.isPlayingGame = false;
+        GlobalState.GetInstance().frozen = false;
         typeof(PlayerSession).GetProperty("showingInterstitial").SetValue(null, false);
         typeof(PlayerSession).GetField("pendingAlert", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(Admob).GetField("shuttingDown", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
@@ -32,10 +33,9 @@ public abstract class Scene : IDisposable
         Console.SetOut(output);
     }
 
-    public virtual void Dispose()
+    public void Dispose()
     {
         Engine.Quit();
-        GlobalState.GetInstance().frozen = false;
     }
 
     // The bike as the game builds it: playerScript, BikeSettings and turnAndLean with its sounds.
