@@ -11,7 +11,7 @@ public class PlayerSessionTests : Scene
 
     int Requests(string page)
     {
-        return output.ToString().Split('\n').Count(l => l.StartsWith("Server: GET http://www.game-backend.example/LaneSplitter/" + page));
+        return output.ToString().Split('\n').Count(l => l.StartsWith("Server: GET https://www.game-backend.example/LaneSplitter/" + page));
     }
 
     // A server whose startsession.php answers the given text.
@@ -31,7 +31,7 @@ public class PlayerSessionTests : Scene
         Engine.Frame(Frame60);
         Engine.Frame(Frame60);
 
-        Assert.Contains("startsession.php?userId=" + Uri.EscapeDataString(SystemInfo.deviceUniqueIdentifier) + "&ver=1.0&pre=LS ", output.ToString());
+        Assert.Contains("Server: GET https://www.game-backend.example/LaneSplitter/startsession.php?userId=" + Uri.EscapeDataString(SystemInfo.deviceUniqueIdentifier) + "&ver=1.0&pre=LS ", output.ToString());
         Assert.Equal(30f, PlayerSession.config.interstitialCooldown);
         Assert.Equal(new[] { AdNetwork.Admob, AdNetwork.Tapjoy, AdNetwork.None }, PlayerSession.config.competingAdCycle);
         Assert.Equal(5, PlayerSession.trial.maxPlays);
@@ -153,6 +153,7 @@ public class PlayerSessionTests : Scene
         session.StartCoroutine(PlayerSession.DoRedeemCoupon("FREECOINS500"));
         Engine.Frame(Frame60);
         Assert.Equal(520, PlayerPrefs.GetInt("TotalCoins"));
+        Assert.Equal(1, Requests("redeem.php"));
         Assert.Contains("Busy Redeem Coupon: Please Wait...", output.ToString());
         Assert.Contains("Dialog [OK] Gift Received: You received 500 coins!", output.ToString());
     }

@@ -64,11 +64,12 @@ public abstract class Scene : IDisposable
         return new GameObject("Session").AddComponent<PlayerSession>();
     }
 
-    // The game's server stand-in on a free loopback port, reached as the HTTP proxy.
+    // The game's server stand-in on a free loopback port, reached as the HTTP proxy, its certificate trusted.
     protected static void StartServer(string dataFolder = null)
     {
         int port = GameServer.Start(0, dataFolder ?? AppDomain.CurrentDomain.BaseDirectory);
         WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+        WWW.trustedCertFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.cer");
     }
 
     protected static turnAndLean Car()

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 public class PlayerSession : MonoBehaviour
 {
-    const string LOGIN_URL = "http://www.game-backend.example/LaneSplitter/startsession.php";
-    const string REDEEM_URL = "http://www.game-backend.example/LaneSplitter/redeem.php";
+    const string LOGIN_URL = "https://www.game-backend.example/LaneSplitter/startsession.php";
+    const string REDEEM_URL = "https://www.game-backend.example/LaneSplitter/redeem.php";
     const string SERVER_CONFIG_PREF = "SVRV";
     const string SERVER_CONFIG_HASH_PREF = "SVRH";
     const string SERVER_TRIAL_PREF = "SVRT";

@@ -1,10 +1,15 @@
 // Stand-in for the game's server: listens on 127.0.0.1 and answers startsession.php from
 // startsession.json and redeem.php from coupons.json, both read from its data folder at each request.
-// Clients reach it as their HTTP proxy, so requests come in absolute form (GET http://host/path?query).
+// Clients reach it as their HTTP proxy, so requests come in absolute form (GET http://host/path?query), or for
+// https as CONNECT host:443, then TLS with server.pfx, a self-signed certificate for the game's host made for this
+// stand-in alone (clients trust it through server.cer), and the request inside in origin form.
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
+using System.Security.Authentication;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -32,6 +37,7 @@ public static class GameServer
                 {
                     try { Serve(client.GetStream(), dataFolder); }
                     catch (IOException) { }
+                    catch (AuthenticationException) { }
                 }
             }
         });
@@ -40,14 +46,31 @@ public static class GameServer
         return ((IPEndPoint)listener.LocalEndpoint).Port;
     }
 
-    static void Serve(NetworkStream stream, string dataFolder)
+    // origin is "https://host" inside a CONNECT tunnel, where the request names only the path.
+    static void Serve(Stream stream, string dataFolder, string origin = null)
     {
         var reader = new StreamReader(stream, Encoding.ASCII);
         string requestLine = reader.ReadLine() ?? string.Empty;
-        Console.WriteLine("Server: " + requestLine);
         while (!string.IsNullOrEmpty(reader.ReadLine())) { }
 
         string[] parts = requestLine.Split(' ');
+        if (parts[0] == "CONNECT" && parts.Length > 1)
+        {
+            byte[] established = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n\r\n");
+            stream.Write(established, 0, established.Length);
+            using (var tls = new SslStream(stream))
+            {
+                tls.AuthenticateAsServer(new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.pfx"), string.Empty));
+                Serve(tls, dataFolder, "https://" + parts[1].Split(':')[0]);
+            }
+            return;
+        }
+        if (origin != null && parts.Length > 1)
+        {
+            parts[1] = origin + parts[1];
+            requestLine = string.Join(" ", parts);
+        }
+        Console.WriteLine("Server: " + requestLine);
         Uri uri;
         string body = null;
         if (parts.Length > 1 && Uri.TryCreate(parts[1], UriKind.Absolute, out uri))

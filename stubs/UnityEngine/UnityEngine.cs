@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
 using Newtonsoft.Json;
 
 namespace UnityEngine
@@ -182,12 +184,18 @@ namespace UnityEngine
     // A real GET through the machine's client (which honours http_proxy); it is done when constructed.
     public class WWW
     {
+        // Besides the machine's trusted certificates, the one in this file (TRUSTED_CERT_FILE), where set: the
+        // server stand-in's, whose certificate names the game's host but is signed by no authority.
+        public static string trustedCertFile = Environment.GetEnvironmentVariable("TRUSTED_CERT_FILE");
+
         public string text { get; private set; }
 
         public string error { get; private set; }
 
         public WWW(string url)
         {
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => errors == SslPolicyErrors.None
+                || (errors == SslPolicyErrors.RemoteCertificateChainErrors && trustedCertFile != null && certificate.GetRawCertDataString() == new X509Certificate(trustedCertFile).GetRawCertDataString());
             try
             {
                 using (var client = new WebClient())
