@@ -16,6 +16,8 @@ using Newtonsoft.Json.Linq;
 
 public static class GameServer
 {
+    static readonly X509Certificate2 certificate = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.pfx"), string.Empty);
+
     // Usage: Server.exe PORT [DATA_FOLDER]; the data folder is the program's own by default.
     public static void Main(string[] args)
     {
@@ -60,7 +62,7 @@ public static class GameServer
             stream.Write(established, 0, established.Length);
             using (var tls = new SslStream(stream))
             {
-                tls.AuthenticateAsServer(new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.pfx"), string.Empty));
+                tls.AuthenticateAsServer(certificate);
                 Serve(tls, dataFolder, "https://" + parts[1].Split(':')[0]);
             }
             return;

@@ -188,14 +188,18 @@ namespace UnityEngine
         // server stand-in's, whose certificate names the game's host but is signed by no authority.
         public static string trustedCertFile = Environment.GetEnvironmentVariable("TRUSTED_CERT_FILE");
 
+        static WWW()
+        {
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => errors == SslPolicyErrors.None
+                || (errors == SslPolicyErrors.RemoteCertificateChainErrors && trustedCertFile != null && certificate.GetRawCertDataString() == new X509Certificate(trustedCertFile).GetRawCertDataString());
+        }
+
         public string text { get; private set; }
 
         public string error { get; private set; }
 
         public WWW(string url)
         {
-            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => errors == SslPolicyErrors.None
-                || (errors == SslPolicyErrors.RemoteCertificateChainErrors && trustedCertFile != null && certificate.GetRawCertDataString() == new X509Certificate(trustedCertFile).GetRawCertDataString());
             try
             {
                 using (var client = new WebClient())
