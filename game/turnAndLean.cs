@@ -162,17 +162,17 @@ public class turnAndLean : MonoBehaviour
 			// invSmoothing is an int, so smoothing 0.1 gives 10 while 0.3 gives 3 rather than
 			// 3.33.
 			t = deltaTime * invSmoothing;
-			curAngles.y = global::MathS.LerpUnclamped(curAngles.y, targetAngles.y, t);
-			curAngles.z = global::MathS.LerpUnclamped(curAngles.z, targetAngles.z, t);
+			curAngles.y = Mathf.LerpUnclamped(curAngles.y, targetAngles.y, t);
+			curAngles.z = Mathf.LerpUnclamped(curAngles.z, targetAngles.z, t);
 			if ((bool)plyr)
 			{
 				// For the player, tiny residual angles snap to zero so the bike settles exactly
 				// upright.
-				if (!(global::MathS.Abs(curAngles.y) >= 0.001f))
+				if (!(Mathf.Abs(curAngles.y) >= 0.001f))
 				{
 					curAngles.y = 0;
 				}
-				if (!(global::MathS.Abs(curAngles.z) >= 0.001f))
+				if (!(Mathf.Abs(curAngles.z) >= 0.001f))
 				{
 					curAngles.z = 0;
 				}
@@ -184,10 +184,10 @@ public class turnAndLean : MonoBehaviour
 		}
 		else
 		{
-			curAngles.x = global::MathS.LerpUnclamped(curAngles.x, targetAngles.x, deltaTime * invPitchSmoothing);
+			curAngles.x = Mathf.LerpUnclamped(curAngles.x, targetAngles.x, deltaTime * invPitchSmoothing);
 			if ((bool)plyr)
 			{
-				if (!(global::MathS.Abs(curAngles.x) >= 0.001f))
+				if (!(Mathf.Abs(curAngles.x) >= 0.001f))
 				{
 					curAngles.x = 0;
 				}
@@ -196,13 +196,13 @@ public class turnAndLean : MonoBehaviour
 		if (screechSoundObject != null && !noScreechSound)
 		{
 			float screechSpeed;
-			screechSpeed = global::MathS.Abs(speedX);
+			screechSpeed = Mathf.Abs(speedX);
 			float p;
 			// Volume reaches full at a speed of about 0.286. The engine pitch drops 0.3 per unit
 			// of speed, up to 1.
-			p = global::MathS.Clamp(screechSpeed * 3.5f, 0f, 1f);
+			p = Mathf.Clamp(screechSpeed * 3.5f, 0f, 1f);
 			float pitchPercent;
-			pitchPercent = global::MathS.Clamp(screechSpeed * 0.3f, 0f, 1f);
+			pitchPercent = Mathf.Clamp(screechSpeed * 0.3f, 0f, 1f);
 			screechSoundObject.volume = p;
 			if (enablePitchShift)
 			{

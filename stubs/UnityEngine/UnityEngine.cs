@@ -119,6 +119,18 @@ namespace UnityEngine
         public static float smoothDeltaTime { get; internal set; }
     }
 
+    public static class Mathf
+    {
+        public static float LerpUnclamped(float a, float b, float t) { return a + (b - a) * t; }
+
+        public static float Abs(float f) { return f < 0 ? -f : f; }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return value < min ? min : (value > max ? max : value);
+        }
+    }
+
     public static class Random
     {
         static readonly System.Random random = new System.Random();
