@@ -113,7 +113,7 @@ public class turnAndLean : MonoBehaviour
 		{
 			return;
 		}
-		if ((bool)plyr)
+		if (plyr)
 		{
 			if (!plyr.isAlive)
 			{
@@ -124,7 +124,7 @@ public class turnAndLean : MonoBehaviour
 				return;
 			}
 		}
-		if ((bool)carAI && !carAI.isAlive)
+		if (carAI && !carAI.isAlive)
 		{
 			return;
 		}
@@ -149,8 +149,8 @@ public class turnAndLean : MonoBehaviour
 			speedX = (_transform.position.x - oldx) / (deltaTime * 60f);
 		}
 		targetAngles.x = targetPitch;
-		targetAngles.y = (- speedX) * turnStrength;
-		targetAngles.z = (- speedX) * leanStrength;
+		targetAngles.y = -speedX * turnStrength;
+		targetAngles.z = -speedX * leanStrength;
 		if (smoothing <= 0 || ff)
 		{
 			curAngles.y = targetAngles.y;
@@ -158,13 +158,12 @@ public class turnAndLean : MonoBehaviour
 		}
 		else
 		{
-			float t;
 			// invSmoothing is an int, so smoothing 0.1 gives 10 while 0.3 gives 3 rather than
 			// 3.33.
-			t = deltaTime * invSmoothing;
+			float t = deltaTime * invSmoothing;
 			curAngles.y = Mathf.LerpUnclamped(curAngles.y, targetAngles.y, t);
 			curAngles.z = Mathf.LerpUnclamped(curAngles.z, targetAngles.z, t);
-			if ((bool)plyr)
+			if (plyr)
 			{
 				// For the player, tiny residual angles snap to zero so the bike settles exactly
 				// upright.
@@ -185,7 +184,7 @@ public class turnAndLean : MonoBehaviour
 		else
 		{
 			curAngles.x = Mathf.LerpUnclamped(curAngles.x, targetAngles.x, deltaTime * invPitchSmoothing);
-			if ((bool)plyr)
+			if (plyr)
 			{
 				if (!(Mathf.Abs(curAngles.x) >= 0.001f))
 				{
@@ -195,15 +194,12 @@ public class turnAndLean : MonoBehaviour
 		}
 		if (screechSoundObject != null && !noScreechSound)
 		{
-			float screechSpeed;
-			screechSpeed = Mathf.Abs(speedX);
-			float p;
+			float screechSpeed = Mathf.Abs(speedX);
 			// Volume reaches full at a speed of about 0.286. The engine pitch drops 0.3 per unit
 			// of speed, up to 1.
-			p = Mathf.Clamp(screechSpeed * 3.5f, 0f, 1f);
-			float pitchPercent;
-			pitchPercent = Mathf.Clamp(screechSpeed * 0.3f, 0f, 1f);
-			screechSoundObject.volume = p;
+			float volume = Mathf.Clamp(screechSpeed * 3.5f, 0f, 1f);
+			float pitchPercent = Mathf.Clamp(screechSpeed * 0.3f, 0f, 1f);
+			screechSoundObject.volume = volume;
 			if (enablePitchShift)
 			{
 				loopingSoundObject.pitch = curPitch - pitchPercent;
@@ -244,8 +240,7 @@ public class turnAndLean : MonoBehaviour
 	{
 		if (isPlayerObject)
 		{
-			BikeSettings bs;
-			bs = BikeSettings.GetBikeSettings();
+			BikeSettings bs = BikeSettings.GetBikeSettings();
 			// With no bike settings, the rest of the reset is skipped.
 			if (bs == null)
 			{
@@ -261,7 +256,7 @@ public class turnAndLean : MonoBehaviour
 		enablePitchShift = true;
 		curPitch = 1f;
 		// The current rotation becomes the rest pose, and the offsets start from it.
-		initialAngles = (curAngles = (targetAngles = _transform.eulerAngles));
+		initialAngles = curAngles = targetAngles = _transform.eulerAngles;
 		ff = true;
 		oldx = _transform.position.x;
 		screechHappened = false;
