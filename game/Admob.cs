@@ -4,7 +4,7 @@ using GoogleMobileAds.Api;
 
 public class Admob
 {
-    private enum IntersitialState
+    private enum InterstitialState
     {
         NONE = 0,
         REQUESTED,
@@ -23,7 +23,7 @@ public class Admob
         "TEST_DEVICE_ID_2"
     };
 
-    private static IntersitialState intState = IntersitialState.NONE;
+    private static InterstitialState intState = InterstitialState.NONE;
     private static bool displayingAd = false;
     private static bool shuttingDown = false;
 
@@ -150,7 +150,7 @@ public class Admob
         AdRequest admobRequest = request.Build();
         interstitial.LoadAd(admobRequest);
 
-        intState = IntersitialState.REQUESTED;
+        intState = InterstitialState.REQUESTED;
     }
 
     public static bool ShowInterstitial()
@@ -158,9 +158,9 @@ public class Admob
         bool showing = false;
         if (initialized && (!shuttingDown)) {
             if (interstitial != null) {
-                if (intState == IntersitialState.REQUESTED) {
+                if (intState == InterstitialState.REQUESTED) {
                     if (interstitial.IsLoaded()) {
-                        intState = IntersitialState.SHOWN;
+                        intState = InterstitialState.SHOWN;
                         interstitial.Show();
                         PlayerSession.OnShowInterstitial();
                         showing = true;
@@ -175,19 +175,19 @@ public class Admob
 
     private static void HandleAdFailedToLoad (object sender, AdFailedToLoadEventArgs e)
     {
-        DestroyIntersitialAd(false);
+        DestroyInterstitialAd(false);
     }
 
     private static void HandleAdClosed (object sender, EventArgs e)
     {
-        DestroyIntersitialAd(true);
+        DestroyInterstitialAd(true);
     }
 
-    private static void DestroyIntersitialAd(bool loadNext)
+    private static void DestroyInterstitialAd(bool loadNext)
     {
         interstitial.Destroy();
         interstitial = null;
-        intState = IntersitialState.NONE;
+        intState = InterstitialState.NONE;
 
         PlayerSession.OnClosedInterstitial();
 
@@ -198,6 +198,6 @@ public class Admob
 
     public static bool IsInterstitialActive()
     {
-        return intState == IntersitialState.SHOWN;
+        return intState == InterstitialState.SHOWN;
     }
 }

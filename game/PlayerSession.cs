@@ -124,10 +124,10 @@ public class PlayerSession : MonoBehaviour
         var adNetwork = config.competingAdCycle[adCyclePos++ % config.competingAdCycle.Length];
         bool anyInterstitialShown = false;
 
-        HashSet<AdNetwork> qualfyingNetworks = new HashSet<AdNetwork>();
+        HashSet<AdNetwork> qualifyingNetworks = new HashSet<AdNetwork>();
         foreach (var ia in interstitialActions)
         {
-            qualfyingNetworks.Add(ia.adNetwork);
+            qualifyingNetworks.Add(ia.adNetwork);
             if (ia.adNetwork == adNetwork)
             {
                 anyInterstitialShown = true;
@@ -138,8 +138,8 @@ public class PlayerSession : MonoBehaviour
         // if (ad network) wasn't one of these, we want to do something
         if (!anyInterstitialShown)
         {
-            AdNetwork[] qualArray = new AdNetwork[qualfyingNetworks.Count];
-            qualfyingNetworks.CopyTo(qualArray);
+            AdNetwork[] qualArray = new AdNetwork[qualifyingNetworks.Count];
+            qualifyingNetworks.CopyTo(qualArray);
             adNetwork = qualArray[UnityEngine.Random.Range(0,qualArray.Length)];
 
             foreach (var ia in interstitialActions)
